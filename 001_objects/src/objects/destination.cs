@@ -1,0 +1,23 @@
+using Godot;
+
+public partial class destination : StaticBody2D
+{
+  [Signal] public delegate void ContainerEnteredEventHandler(Area2D node);
+  [Signal] public delegate void ContainerExitedEventHandler(Area2D node);
+
+  public container Container;
+
+  public void _on_area_2d_area_entered(Area2D body) {
+    if (body.Name == "TopCollider") {
+      Container = body.GetParent<container>();
+      EmitSignal(SignalName.ContainerEntered, this);
+    }
+  }
+
+  public void _on_area_2d_area_exited(Area2D body) {
+    if (body.Name == "TopCollider") {
+	EmitSignal(SignalName.ContainerExited, this);
+        Container = null;
+    }
+  }
+}

@@ -1,0 +1,13 @@
+using Godot;
+
+public partial class game_over : Node2D
+{
+    public override void _Process(double delta)
+    {
+        if (Input.IsActionPressed("accelerate"))
+        {
+        globals globals = (globals)GetNode("/root/globals");
+        globals.RestartGame();
+    }
+    }
+}

@@ -1,0 +1,42 @@
+using Godot;
+
+public partial class destination : StaticBody2D
+{
+    [Signal]
+    public delegate void ContainerEnteredEventHandler(Area2D node);
+
+    [Signal]
+    public delegate void ContainerExitedEventHandler(Area2D node);
+
+    public container Container = null;
+
+    public void _on_area_2d_area_entered(Area2D body)
+    {
+        if (body.IsInGroup("ContainerCollider"))
+        {
+
+            Container = (container)body.GetParent();
+            Container.InDestination = true;
+            EmitSignal(nameof(ContainerEntered), new Area2D());
+        }
+    }
+
+    public void _on_area_2d_area_exited(Area2D body)
+    {
+
+        if (body.IsInGroup("ContainerCollider"))
+        {
+            if (IsInstanceValid(Container))
+            {
+                Node colliderGroup = body.GetParent();
+                Node2D conainerNode = (Node2D)colliderGroup.GetParent();
+
+                if (conainerNode == Container)
+                {
+                    Container.InDestination = false;
+                    EmitSignal(nameof(ContainerExited));
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using Godot;
+
+public partial class helipad : Area2D
+{
+	public bool PlayerLanded;
+	public void _on_body_entered(Node2D body)
+	{
+		PlayerLanded = true;
+	}
+}

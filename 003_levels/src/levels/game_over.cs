@@ -1,0 +1,10 @@
+using Godot;
+
+public partial class game_over : Node2D
+{
+  	public override void _Process(double delta)
+	{
+		if(Input.IsActionJustPressed("Continue"))
+			GetNode<globals>("/root/Globals").RestartGame();
+  	}
+}

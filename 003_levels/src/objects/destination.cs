@@ -1,0 +1,33 @@
+using Godot;
+
+public partial class destination : StaticBody2D
+{
+    public container Container;
+    [Signal] public delegate void ContainerEnteredEventHandler(Area2D node);
+    [Signal] public delegate void ContainerExitedEventHandler(Area2D node);
+
+    public void _on_area_2d_area_entered(Area2D body)
+	{
+		GD.Print("Container detected");
+        Container = body.GetParent() as container;
+        EmitSignal(SignalName.ContainerEntered, body);
+
+		if(Container!=null)
+		{
+			Container.InDestination = true;
+			Container.Modulate = Color.FromHtml("74dd00");
+		}
+	}
+	
+	public void _on_area_2d_area_exited(Area2D body)
+	{
+		GD.Print("Container left");
+		if(Container!=null)
+		{
+			Container.InDestination = false;
+			Container.Modulate = Color.FromHtml("ffffff");
+		}
+        Container=null;
+        EmitSignal(SignalName.ContainerExited, body);
+    }
+}
