@@ -10,6 +10,7 @@ public partial class destination : StaticBody2D
   public void _on_area_2d_area_entered(Area2D body) {
     if (body.Name == "TopCollider") {
       Container = body.GetParent<container>();
+      Container.InDestination = true;
       EmitSignal(SignalName.ContainerEntered, this);
     }
   }
@@ -17,6 +18,7 @@ public partial class destination : StaticBody2D
   public void _on_area_2d_area_exited(Area2D body) {
     if (body.Name == "TopCollider") {
 	EmitSignal(SignalName.ContainerExited, this);
+      body.GetParent<container>().InDestination = false;
         Container = null;
     }
   }

@@ -29,7 +29,7 @@ public partial class destination : StaticBody2D
             if (IsInstanceValid(Container))
             {
                 Node colliderGroup = body.GetParent();
-                Node2D conainerNode = (Node2D)colliderGroup.GetParent();
+                Node2D conainerNode = (Node2D)colliderGroup;
 
                 if (conainerNode == Container)
                 {

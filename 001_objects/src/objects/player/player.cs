@@ -40,6 +40,20 @@ public partial class player : RigidBody2D
     if (Input.IsActionPressed("turn_right"))
       _rotation = RotationSpeed;
 
+    if (Input.IsActionJustReleased("jump")) {
+      if (_container != null) {
+        _attachedContainer = _container;
+        Rope.AttachContainer(_container);
+        if (_container is container attached)
+          attached.Attached = true;
+      } else {
+        Rope.DetachContainer(_attachedContainer);
+        if (_attachedContainer is container detached)
+          detached.Attached = false;
+        _attachedContainer = null;
+      }
+    }
+
     if (_thrust > 0) {
 	var frame = ((int)Time.GetTicksMsec() / 50) % 7;
 
@@ -82,5 +96,7 @@ public partial class player : RigidBody2D
   }
 
   public void _on_rope_attachment_exited(Node2D node) {
+    if (_container == node)
+      _container = null;
   }
 }

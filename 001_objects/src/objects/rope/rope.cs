@@ -15,13 +15,14 @@ public partial class rope : Node2D
   }
 
   public void DetachContainer(RigidBody2D container) {
+    AttachmentJoint2.NodeB = null;
   }
 
   public void _on_attachment_point_body_entered(Node2D body) {
-    EmitSignal(SignalName.AttachmentEntered);
+    EmitSignal(SignalName.AttachmentEntered, body);
   }
 
   public void _on_attachment_point_body_exited(Node2D body) {
-    EmitSignal(SignalName.AttachmentExited);
+    EmitSignal(SignalName.AttachmentExited, body);
   }
 }

@@ -25,7 +25,7 @@ public partial class container : RigidBody2D
             if (StackedContainer.GetChildCount() >= 2)
             {
                 Node colliderGroup = area.GetParent();
-                Node2D conainerNode = (Node2D)colliderGroup.GetParent();
+                Node2D conainerNode = (Node2D)colliderGroup;
 
                 if (IsInstanceValid(StackedContainer))
                 {

@@ -1,0 +1,8 @@
+// Stands in for Godot's typed array (Godot.Collections.Array<T> of GodotSharp).
+namespace Godot.Collections;
+
+public class Array<T> : List<T>
+{
+    public Array() { }
+    public Array(IEnumerable<T> items) : base(items) { }
+}

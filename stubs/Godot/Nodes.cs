@@ -1,0 +1,264 @@
+// Stands in for the Godot 4 engine's node classes (GodotSharp): the members that the three parts'
+// scripts and their starts call, with the behaviour of the engine that those scripts rely on.
+namespace Godot;
+
+public class GodotObject
+{
+    readonly List<(StringName Signal, Callable Callable)> _connections = new();
+    internal bool Freed;
+
+    public static bool IsInstanceValid(GodotObject instance) => instance != null && !instance.Freed;
+
+    public Error Connect(StringName signal, Callable callable)
+    {
+        _connections.Add((signal, callable));
+        return Error.Ok;
+    }
+
+    public void Disconnect(StringName signal, Callable callable) => _connections.Remove((signal, callable));
+
+    public Error EmitSignal(StringName signal, params Variant[] args)
+    {
+        foreach (var connection in _connections.Where(c => c.Signal == signal).ToList())
+            connection.Callable.Call(signal, args.Select(a => a.Obj).ToArray());
+        return Error.Ok;
+    }
+}
+
+public class Node : GodotObject
+{
+    readonly List<Node> _children = new();
+    readonly List<StringName> _groups = new();
+    Node _parent;
+    internal SceneTree Tree;
+
+    public Node() => Name = GetType().Name;
+
+    public StringName Name { get; set; }
+    public string SceneFilePath { get; set; } = "";
+
+    public virtual void _Ready() { }
+    public virtual void _Process(double delta) { }
+    public virtual void _PhysicsProcess(double delta) { }
+
+    public SceneTree GetTree() => Tree ?? _parent?.GetTree();
+    public Node GetParent() => _parent;
+    public T GetParent<T>() where T : class => (T)(object)_parent;
+    public Godot.Collections.Array<Node> GetChildren() => new(_children);
+    public int GetChildCount() => _children.Count;
+    public NodePath GetPath() => (_parent == null ? "/" : _parent.GetPath() + "/") + Name;
+    public bool IsInGroup(StringName group) => _groups.Contains(group);
+    public Godot.Collections.Array<StringName> GetGroups() => new(_groups);
+    public void AddToGroup(StringName group) => _groups.Add(group);
+    public void QueueFree() => GetTree()?.FreeQueue.Add(this);
+
+    // A node that enters the tree gets _Ready, its children first.
+    public void AddChild(Node node)
+    {
+        _children.Add(node);
+        node._parent = this;
+        if (GetTree() != null)
+            node.Ready();
+    }
+
+    public T GetNode<T>(NodePath path) where T : class => (T)(object)GetNode(path);
+
+    public Node GetNode(NodePath path)
+    {
+        var top = this;
+        while (top._parent != null)
+            top = top._parent;
+        var names = path.Path.Split('/', StringSplitOptions.RemoveEmptyEntries).AsEnumerable();
+        var node = this;
+        if (path.Path.StartsWith('/'))
+        {
+            node = names.FirstOrDefault() == top.Name ? top : null;
+            names = names.Skip(1);
+        }
+        foreach (var name in names)
+            node = name == ".." ? node?._parent : name == "." ? node : node?._children.FirstOrDefault(c => c.Name == name);
+        if (node == null)
+            GD.PrintErr($"Node not found: \"{path}\" (relative to \"{GetPath()}\").");
+        return node;
+    }
+
+    internal IEnumerable<Node> Subtree() => _children.ToList().SelectMany(c => c.Subtree()).Prepend(this);
+
+    internal void Ready()
+    {
+        foreach (var child in _children.ToList())
+            child.Ready();
+        _Ready();
+    }
+
+    internal void Free()
+    {
+        _parent?._children.Remove(this);
+        _parent = null;
+        foreach (var node in Subtree())
+            node.Freed = true;
+    }
+}
+
+public class CanvasItem : Node
+{
+    public bool Visible { get; set; } = true;
+    public Color Modulate { get; set; } = new(1, 1, 1);
+}
+
+public class Node2D : CanvasItem
+{
+    public Vector2 Position { get; set; }
+    public float Rotation { get; set; }
+
+    public float RotationDegrees
+    {
+        get => Rotation * 180 / MathF.PI;
+        set => Rotation = value * MathF.PI / 180;
+    }
+
+    public Vector2 GlobalPosition
+    {
+        get => GetParent() is Node2D parent ? parent.GlobalPosition + Position : Position;
+        set => Position = GetParent() is Node2D parent ? value - parent.GlobalPosition : value;
+    }
+
+    public Transform2D Transform => new(Rotation, Position);
+}
+
+public class CanvasLayer : Node
+{
+    public bool Visible { get; set; } = true;
+}
+
+public class Timer : Node
+{
+    public double WaitTime { get; set; } = 1;
+    public bool OneShot { get; set; }
+    public bool Autostart { get; set; }
+    public double TimeLeft { get; private set; }
+
+    public event Action Timeout
+    {
+        add => Connect("timeout", Callable.From(value));
+        remove => Disconnect("timeout", Callable.From(value));
+    }
+
+    public override void _Ready()
+    {
+        if (Autostart)
+            Start();
+    }
+
+    public void Start(double timeSec = -1)
+    {
+        if (timeSec > 0)
+            WaitTime = timeSec;
+        TimeLeft = WaitTime;
+    }
+
+    public void Stop() => TimeLeft = 0;
+
+    internal void Tick(double delta)
+    {
+        if (TimeLeft <= 0)
+            return;
+        TimeLeft -= delta;
+        if (TimeLeft > 1e-9)
+            return;
+        TimeLeft = OneShot ? 0 : WaitTime;
+        EmitSignal("timeout");
+    }
+}
+
+public class Area2D : Node2D
+{
+    readonly HashSet<Node2D> _overlapping = new();
+
+    public bool OverlapsBody(Node body) => _overlapping.Contains(body);
+
+    // What Godot's physics reports: another area or a body begins or ends to overlap this one.
+    public void Overlap(Node2D other, bool entered)
+    {
+        if (entered)
+            _overlapping.Add(other);
+        else
+            _overlapping.Remove(other);
+        EmitSignal((other is Area2D ? "area_" : "body_") + (entered ? "entered" : "exited"), other);
+    }
+}
+
+public class StaticBody2D : Node2D { }
+
+public class RigidBody2D : Node2D
+{
+    Vector2 _force;
+    float _torque;
+
+    public float Mass { get; set; } = 1;
+    public float Inertia { get; set; } = 1;
+    public Vector2 LinearVelocity { get; set; }
+    public float AngularVelocity { get; set; }
+    public float LinearDamp { get; set; }
+    public float AngularDamp { get; set; }
+
+    public void ApplyCentralForce(Vector2 force) => _force += force;
+    public void ApplyForce(Vector2 force) => _force += force;
+    public void ApplyCentralImpulse(Vector2 impulse) => LinearVelocity += impulse / Mass;
+    public void ApplyTorque(float torque) => _torque += torque;
+    public void ApplyTorqueImpulse(float torque) => AngularVelocity += torque / Inertia;
+
+    // One step of a plain integrator: no gravity, no collisions; forces last one step.
+    internal void Integrate(float delta)
+    {
+        LinearVelocity = (LinearVelocity + _force / Mass * delta) * Math.Max(0, 1 - LinearDamp * delta);
+        AngularVelocity = (AngularVelocity + _torque / Inertia * delta) * Math.Max(0, 1 - AngularDamp * delta);
+        Position += LinearVelocity * delta;
+        Rotation += AngularVelocity * delta;
+        _force = default;
+        _torque = 0;
+    }
+}
+
+public class PinJoint2D : Node2D
+{
+    public NodePath NodeA { get; set; }
+    public NodePath NodeB { get; set; }
+    public float Softness { get; set; }
+}
+
+public abstract class Shape2D
+{
+    public abstract Rect2 GetRect();
+}
+
+public class RectangleShape2D : Shape2D
+{
+    public Vector2 Size { get; set; }
+
+    public override Rect2 GetRect() => new(-Size / 2, Size);
+}
+
+public class CollisionShape2D : Node2D
+{
+    public Shape2D Shape { get; set; }
+}
+
+public class AudioStreamPlayer2D : Node2D
+{
+    public float VolumeDb { get; set; }
+    public bool Playing { get; private set; }
+
+    public void Play() => Playing = true;
+    public void Stop() => Playing = false;
+}
+
+public class AudioStreamPlayer : Node
+{
+    public bool Playing { get; set; }
+}
+
+public class GpuParticles2D : Node2D
+{
+    public bool Emitting { get; set; }
+}

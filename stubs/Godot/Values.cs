@@ -1,0 +1,158 @@
+// Stands in for the Godot 4 engine's C# API (GodotSharp): the value types, attributes and static
+// helpers that the three parts' scripts and their starts call, and no more.
+using System.Reflection;
+
+namespace Godot;
+
+[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+public class ExportAttribute : Attribute { }
+
+[AttributeUsage(AttributeTargets.Delegate)]
+public class SignalAttribute : Attribute { }
+
+public enum Error { Ok, CantOpen }
+
+public enum Key { Shift = 4194325 }
+
+public sealed record StringName(string Name)
+{
+    public static implicit operator StringName(string name) => new(name);
+    public static implicit operator string(StringName name) => name?.Name;
+    public static bool operator ==(StringName left, string right) => left?.Name == right;
+    public static bool operator !=(StringName left, string right) => left?.Name != right;
+    public override string ToString() => Name;
+}
+
+public sealed record NodePath(string Path)
+{
+    public static implicit operator NodePath(string path) => new(path);
+    public override string ToString() => Path;
+}
+
+public readonly struct Variant
+{
+    public object Obj { get; }
+    Variant(object obj) => Obj = obj;
+    public static implicit operator Variant(GodotObject obj) => new(obj);
+}
+
+public readonly record struct Callable(GodotObject Target, StringName Method, Delegate Delegate = null, int Unbinds = 0)
+{
+    public static Callable From(Delegate handler) => new(null, null, handler);
+
+    public Callable Unbind(int argCount) => this with { Unbinds = Unbinds + argCount };
+
+    // Calls the method with the signal's arguments, less those unbound; a count that the method
+    // does not take gets Godot's error instead.
+    internal void Call(StringName signal, object[] args)
+    {
+        args = args[..Math.Max(0, args.Length - Unbinds)];
+        var method = Delegate?.Method ?? Target.GetType().GetMethod(Method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+        var expected = method?.GetParameters().Length;
+        if (expected == args.Length)
+            method.Invoke(Delegate?.Target ?? Target, BindingFlags.DoNotWrapExceptions, null, args, null);
+        else
+            GD.PrintErr($"Error calling from signal '{signal}' to callable: '{Target?.GetType().Name}::{Method ?? method.Name}': ",
+                method == null ? "Method not found." : $"Method expected {expected} arguments, but called with {args.Length}.");
+    }
+}
+
+public record struct Vector2(float X, float Y)
+{
+    public static readonly Vector2 Up = new(0, -1);
+    public static readonly Vector2 Right = new(1, 0);
+
+    public static Vector2 FromAngle(float angle) => new(MathF.Cos(angle), MathF.Sin(angle));
+    public Vector2 Rotated(float angle) =>
+        new(X * MathF.Cos(angle) - Y * MathF.Sin(angle), X * MathF.Sin(angle) + Y * MathF.Cos(angle));
+
+    public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.X + b.X, a.Y + b.Y);
+    public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.X - b.X, a.Y - b.Y);
+    public static Vector2 operator -(Vector2 v) => new(-v.X, -v.Y);
+    public static Vector2 operator *(Vector2 v, float s) => new(v.X * s, v.Y * s);
+    public static Vector2 operator *(float s, Vector2 v) => v * s;
+    public static Vector2 operator /(Vector2 v, float s) => new(v.X / s, v.Y / s);
+    public override string ToString() => $"({X}, {Y})";
+}
+
+public readonly record struct Rect2(Vector2 Position, Vector2 Size);
+
+public readonly record struct Transform2D(float Rotation, Vector2 Origin)
+{
+    public Vector2 BasisXform(Vector2 v) => v.Rotated(Rotation);
+}
+
+public readonly record struct Color(float R, float G, float B, float A = 1)
+{
+    public static Color FromHtml(string rgba)
+    {
+        var hex = rgba.TrimStart('#');
+        float Channel(int i) => i * 2 < hex.Length ? Convert.ToInt32(hex.Substring(i * 2, 2), 16) / 255f : 1;
+        return new(Channel(0), Channel(1), Channel(2), Channel(3));
+    }
+}
+
+public static class Mathf
+{
+    public static float Abs(float s) => Math.Abs(s);
+    public static float Sign(float s) => Math.Sign(s);
+    public static bool IsZeroApprox(float s) => Math.Abs(s) < 1e-6f;
+}
+
+public static class GD
+{
+    public static void Print(params object[] what) => Console.WriteLine(string.Concat(what));
+    public static void PrintErr(params object[] what) => Print("ERROR: ", string.Concat(what));
+}
+
+public static class Time
+{
+    // Frames run so far, at 60 a second: the game clock.
+    internal static long Frames;
+
+    public static ulong GetTicksMsec() => (ulong)(Frames * 1000 / 60);
+}
+
+// Actions are those of the part's project.godot; a change is "just" so for the one next frame.
+public static class Input
+{
+    static readonly Dictionary<string, (bool Pressed, long Frame)> Actions = new();
+    static readonly HashSet<Key> Keys = new();
+
+    internal static void Load(IEnumerable<string> actions)
+    {
+        Actions.Clear();
+        Keys.Clear();
+        foreach (var action in actions)
+            Actions[action] = (false, -1);
+    }
+
+    static (bool Pressed, long Frame) State(StringName action)
+    {
+        if (Actions.TryGetValue(action, out var state))
+            return state;
+        GD.PrintErr($"The InputMap action \"{action}\" doesn't exist.");
+        return (false, -1);
+    }
+
+    public static bool IsActionPressed(StringName action) => State(action).Pressed;
+    public static bool IsActionJustPressed(StringName action) => State(action) == (true, Time.Frames);
+    public static bool IsActionJustReleased(StringName action) => State(action) == (false, Time.Frames);
+    public static bool IsKeyPressed(Key key) => Keys.Contains(key);
+    public static void ActionPress(StringName action) => Set(action, true);
+    public static void ActionRelease(StringName action) => Set(action, false);
+
+    static void Set(StringName action, bool pressed)
+    {
+        if (State(action).Pressed != pressed && Actions.ContainsKey(action))
+            Actions[action] = (pressed, Time.Frames);
+    }
+
+    internal static void SetKey(Key key, bool pressed)
+    {
+        if (pressed)
+            Keys.Add(key);
+        else
+            Keys.Remove(key);
+    }
+}
