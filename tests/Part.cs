@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Drives a part as a user of its start does: typed commands on its own scenes and project.godot.
+// Drives a part as its start does: typed commands on its scenes and project.godot.
 static class Part
 {
     public static StringWriter Output;

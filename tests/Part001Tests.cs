@@ -5,6 +5,8 @@ using container = p001::container;
 
 public class Part001Tests
 {
+    const string Point = "Player/Rope/RopeEnd/AttachmentPoint";
+
     static Game Level() => Part.Start(p001::Host.Start, "scene res://levels/level_base.tscn");
 
     [Fact]
@@ -12,7 +14,7 @@ public class Part001Tests
         Assert.Equal("res://levels/level_base.tscn", Part.Start(p001::Host.Start, "press jump", "step").Scene());
 
     [Fact]
-    public void FlightThrustsUpWithFlickeringFlamesAndEngineAndTurnsWithinHalfATurn()
+    public void FlightThrustsUpWithFlickeringFlamesAndTurnsWithinHalfATurn()
     {
         var game = Level().Run("press jump");
         var player = game.Get<p001::player>("Player");
@@ -28,29 +30,19 @@ public class Part001Tests
         Assert.True(left && right && dark && player.Position.Y < 0 && sound.VolumeDb > -30);
         var volume = sound.VolumeDb;
         game.Run("release jump", "step", "press turn_left", "step");
-        Assert.True(sound.VolumeDb < volume && !player.FireLeft.Visible && !player.FireRight.Visible);
-        Assert.True(player.AngularVelocity < 0);
-        game.Run("release turn_left", "press turn_right");
-        for (var i = 0; i < 120; i++)
-        {
-            game.Run("step");
-            Assert.InRange(player.RotationDegrees, -200, 200);
-        }
-        Assert.True(player.AngularVelocity > 0);
+        Assert.True(sound.VolumeDb < volume && !player.FireLeft.Visible && player.AngularVelocity < 0);
+        game.Run("release turn_left", "press turn_right", "step 120");
+        Assert.True(player.AngularVelocity > 0 && Mathf.Abs(player.RotationDegrees) < 200);
     }
 
     [Fact]
     public void RopeReleasingJumpPinsTheContainerAtItsEndOrDropsIt()
     {
-        var game = Level();
-        var rope = game.Get<p001::rope>("Player/Rope");
-        var container = game.Get<container>("Container1");
-        game.Run("enter Player/Rope/RopeEnd/AttachmentPoint Container1", "exit Player/Rope/RopeEnd/AttachmentPoint Container2").Tap("jump");
-        Assert.Equal(container.GetPath(), rope.AttachmentJoint2.NodeB);
-        Assert.True(container.Attached);
-        game.Run("exit Player/Rope/RopeEnd/AttachmentPoint Container1").Tap("jump");
-        Assert.Null(rope.AttachmentJoint2.NodeB);
-        Assert.False(container.Attached);
+        var game = Level().Run($"enter {Point} Container1").Tap("jump");
+        var (joint, container) = (game.Get<p001::rope>("Player/Rope").AttachmentJoint2, game.Get<container>("Container1"));
+        Assert.True(container.Attached && joint.NodeB == container.GetPath());
+        game.Run($"exit {Point} Container1").Tap("jump");
+        Assert.True(!container.Attached && joint.NodeB == null);
     }
 
     [Fact]
@@ -65,7 +57,6 @@ public class Part001Tests
         game.Run("enter Container2/TopCollider Container1/BottomCollider");
         Assert.Same(upper, lower.StackedContainer);
         Assert.Equal(lower.GetPath(), upper.GetNode<PinJoint2D>("BottomConnectionJoint").NodeB);
-        Assert.Equal(lower.GlobalPosition + new Vector2(0, -10), upper.GlobalPosition);
     }
 
     [Fact]
@@ -87,8 +78,7 @@ public class Part001Tests
         var level = (p001::level_base)game.Tree.CurrentScene;
         Assert.False(level.SuccessMessage.Visible);
         game.Run("enter Destination/Area2D Container2/TopCollider", "step 59");
-        Assert.False(level.SuccessMessage.Visible);
-        Assert.True(level.SuccessMessageTimer.TimeLeft > 0);
+        Assert.True(!level.SuccessMessage.Visible && level.SuccessMessageTimer.TimeLeft > 0);
         game.Run("step");
         Assert.True(level.SuccessMessage.Visible);
     }

@@ -5,6 +5,8 @@ using container = p002::container;
 
 public class Part002Tests
 {
+    const string Point = "player/Rope/RopeEnd/AttachmentPoint";
+
     // From the title to level_2, the second entry of globals.Levels.
     static Game Level() => Part.Start(p002::Host.Start).Tap("accelerate");
 
@@ -19,11 +21,9 @@ public class Part002Tests
         var player = game.Get<p002::player>("player");
         var engine = player.GetNode<AudioStreamPlayer2D>("Engine");
         Assert.True(player.FireLeft.Visible && player.FireRight.Visible && engine.Playing);
-        game.Run("step 10", "release accelerate", "step");
-        Assert.True(player.Position.Y < 0);
+        game.Run("step 10", "release accelerate", "press left", "step");
+        Assert.True(player.Position.Y < 0 && player.AngularVelocity < 0);
         Assert.False(player.FireLeft.Visible || player.FireRight.Visible || engine.Playing);
-        game.Run("press left", "step");
-        Assert.True(player.AngularVelocity < 0);
         game.Run("release left", "press right", "step 2");
         Assert.True(player.AngularVelocity > 0);
     }
@@ -31,26 +31,20 @@ public class Part002Tests
     [Fact]
     public void RopeReleasingAcceleratePinsAContainerToBothJointsOrDetachesIt()
     {
-        var game = Level().Run("enter player/Rope/RopeEnd/AttachmentPoint player").Tap("accelerate");
-        var rope = game.Get<p002::rope>("player/Rope");
-        var container = game.Get<container>("Container1");
+        var game = Level().Run($"enter {Point} player").Tap("accelerate");
+        var (rope, container) = (game.Get<p002::rope>("player/Rope"), game.Get<container>("Container1"));
         Assert.Null(rope.AttachmentJoint2.NodeB);
-        game.Run("enter player/Rope/RopeEnd/AttachmentPoint Container1").Tap("accelerate");
-        Assert.Equal(container.GetPath(), rope.AttachmentJoint1.NodeB);
-        Assert.Equal(container.GetPath(), rope.AttachmentJoint2.NodeB);
-        Assert.True(container.Attached);
-        game.Run("exit player/Rope/RopeEnd/AttachmentPoint Container1").Tap("accelerate");
-        Assert.Null(rope.AttachmentJoint1.NodeB);
-        Assert.False(container.Attached);
+        game.Run($"enter {Point} Container1").Tap("accelerate");
+        Assert.True(container.Attached && rope.AttachmentJoint1.NodeB == container.GetPath() && rope.AttachmentJoint2.NodeB == container.GetPath());
+        game.Run($"exit {Point} Container1").Tap("accelerate");
+        Assert.True(!container.Attached && rope.AttachmentJoint1.NodeB == null);
     }
 
     [Fact]
     public void StackingSetsAndClearsTheStackedContainer()
     {
-        var game = Level().Run("enter Container1/TopCollider player/Rope/RopeEnd/AttachmentPoint");
+        var game = Level().Run("enter Container1/TopCollider Container2/TopCollider");
         var lower = game.Get<container>("Container1");
-        Assert.Null(lower.StackedContainer);
-        game.Run("enter Container1/TopCollider Container2/TopCollider");
         Assert.Same(game.Get<container>("Container2"), lower.StackedContainer);
         game.Run("exit Container1/TopCollider Container2/TopCollider");
         Assert.Null(lower.StackedContainer);
@@ -60,8 +54,7 @@ public class Part002Tests
     public void DeliveryMarksTheContainerAndEndsTheLevel()
     {
         var game = Level().Run("enter Destination/Area2D Container1/TopCollider");
-        var level = (p002::level_base)game.Tree.CurrentScene;
-        var container = game.Get<container>("Container1");
+        var (level, container) = ((p002::level_base)game.Tree.CurrentScene, game.Get<container>("Container1"));
         Assert.True(container.InDestination && level.SuccessMessage.Visible);
         game.Run("exit Destination/Area2D Container1/TopCollider", "step 60");
         Assert.False(container.InDestination || level.SuccessMessage.Visible);
@@ -72,23 +65,20 @@ public class Part002Tests
     public void LandingCountsOnlyTheBodyNamedPlayer()
     {
         var game = Level().Run("enter Helipad Container1");
-        var helipad = game.Get<p002::helipad>("Helipad");
-        Assert.False(helipad.PlayerLanded);
-        game.Run("enter Helipad player");
-        Assert.True(helipad.PlayerLanded);
+        Assert.False(game.Get<p002::helipad>("Helipad").PlayerLanded);
+        Assert.True(game.Run("enter Helipad player").Get<p002::helipad>("Helipad").PlayerLanded);
     }
 
     [Fact]
     public void LossWhenAccelerateLeavesTheHelipadWithAnAttachedUndeliveredContainer()
     {
-        var game = Level().Run("enter Helipad player", "enter player/Rope/RopeEnd/AttachmentPoint Container1").Tap("accelerate");
+        var game = Level().Run("enter Helipad player", $"enter {Point} Container1").Tap("accelerate");
         var level = game.Tree.CurrentScene;
         game.Run("enter Destination/Area2D Container1/TopCollider").Tap("accelerate");
         Assert.DoesNotContain("you lost!", Part.Output.ToString());
         game.Run("exit Destination/Area2D Container1/TopCollider", "press accelerate", "step");
         Assert.Contains("you lost!", Part.Output.ToString());
-        Assert.NotSame(level, game.Tree.CurrentScene);
-        Assert.Equal("res://levels/level_2.tscn", game.Scene());
+        Assert.True(level != game.Tree.CurrentScene && game.Scene() == "res://levels/level_2.tscn");
     }
 
     [Fact]

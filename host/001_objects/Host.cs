@@ -1,8 +1,6 @@
-// The start of part 001 on the stand-in engine (stubs/): it builds the scenes that the part's
-// scripts open, as its .tscn files would, and runs the loop on the part's project.godot.
+// The start of part 001 on the stand-in engine: its scenes, then the loop on its project.godot.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Godot;
 
 public static class Host
@@ -14,8 +12,7 @@ public static class Host
         ["res://levels/game_over.tscn"] = () => new game_over(),
     };
 
-    public static Game Start() =>
-        new(Path.Combine(AppContext.BaseDirectory, "001_objects/project.godot"), typeof(Host).Assembly, Files);
+    public static Game Start() => Scenes.Start("001_objects", Files);
 
     static void Main() => Start().Run(Console.In);
 
@@ -28,8 +25,8 @@ public static class Host
         for (var i = 1; i <= 2; i++)
         {
             var container = level.Add(new container { Position = new Vector2(100 * i, 0) }, "Container" + i);
-            var shape = new RectangleShape2D { Size = new Vector2(60, 10) };
-            container.TopCollider().Add(new CollisionShape2D { Shape = shape }, "CollisionShape2D");
+            var shape = new CollisionShape2D { Shape = new RectangleShape2D { Size = new Vector2(60, 10) } };
+            container.TopCollider().Add(shape, "CollisionShape2D");
             container.Add(new Area2D(), "BottomCollider");
         }
         level.Add(new Node2D(), "StartingArea").Helipad(new helipad(), "HeliPad");

@@ -1,8 +1,6 @@
-// The start of part 002 on the stand-in engine (stubs/): it builds the scenes that the part's
-// scripts open, as its .tscn files would, and runs the loop on the part's project.godot.
+// The start of part 002 on the stand-in engine: its scenes, then the loop on its project.godot.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Godot;
 
 public static class Host
@@ -19,7 +17,7 @@ public static class Host
         foreach (var path in globals.Levels[..^1])
             Files[path] = Level;
         Files[globals.Levels[0]] = () => Level().Add(new start(), "start").GetParent();
-        return new(Path.Combine(AppContext.BaseDirectory, "002_objects/project.godot"), typeof(Host).Assembly, Files);
+        return Scenes.Start("002_objects", Files);
     }
 
     static void Main() => Start().Run(Console.In);

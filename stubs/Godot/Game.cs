@@ -1,5 +1,4 @@
-// Stands in for the Godot engine's main loop: it reads a part's project.godot (its main scene,
-// autoloads and input actions), opens the main scene and runs the typed commands of the start.
+// Stands in for Godot's main loop: it reads a part's project.godot and runs the start's commands.
 using System.Reflection;
 using System.Text.RegularExpressions;
 
@@ -10,21 +9,19 @@ public class Game
     public Game(string projectFile, Assembly scripts, IReadOnlyDictionary<string, Func<Node>> scenes)
     {
         var settings = new Dictionary<string, Dictionary<string, string>>();
-        var section = settings[""] = new();
-        foreach (var line in File.ReadLines(projectFile))
+        var section = new Dictionary<string, string>();
+        foreach (var match in File.ReadLines(projectFile).Select(line => Regex.Match(line, @"^\[(\w+)\]|^([\w/]+)=""?\*?([^""]*)")))
         {
-            var match = Regex.Match(line, @"^\[(\w+)\]|^([\w/]+)=(.*)");
             if (match.Groups[1].Success)
-                section = settings[match.Groups[1].Value] = new();
+                settings[match.Groups[1].Value] = section = new();
             else if (match.Groups[2].Success)
-                section[match.Groups[2].Value] = match.Groups[3].Value.Trim('"');
+                section[match.Groups[2].Value] = match.Groups[3].Value;
         }
         Time.Frames = 0;
         Input.Load(settings["input"].Keys);
         Tree = new SceneTree(scenes);
-        foreach (var (name, value) in settings["autoload"])
+        foreach (var (name, path) in settings["autoload"])
         {
-            var path = value.TrimStart('*');
             var node = path.EndsWith(".cs")
                 ? (Node)Activator.CreateInstance(scripts.GetType(Path.GetFileNameWithoutExtension(path)))
                 : scenes[path]();
@@ -40,14 +37,8 @@ public class Game
     {
         for (var line = input.ReadLine(); line != null; line = input.ReadLine())
         {
-            try
-            {
-                Command(line);
-            }
-            catch (Exception e)
-            {
-                GD.PrintErr(e.Message);
-            }
+            try { Command(line); }
+            catch (Exception e) { GD.PrintErr(e.Message); }
         }
     }
 
@@ -56,16 +47,8 @@ public class Game
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         switch (words.FirstOrDefault())
         {
-            case null:
-                break;
-            case "press" or "release" when Enum.TryParse<Key>(words[1], out var key):
-                Input.SetKey(key, words[0] == "press");
-                break;
-            case "press":
-                Input.ActionPress(words[1]);
-                break;
-            case "release":
-                Input.ActionRelease(words[1]);
+            case "press" or "release":
+                Input.Press(words[1], words[0] == "press");
                 break;
             case "step":
                 for (var i = words.Length > 1 ? int.Parse(words[1]) : 1; i > 0; i--)
@@ -80,7 +63,7 @@ public class Game
             case "scene":
                 Open(words[1]);
                 break;
-            default:
+            case not null:
                 GD.PrintErr($"Unknown command: {line}");
                 break;
         }
@@ -96,13 +79,10 @@ public class Game
 
     static void Show(Node node)
     {
-        foreach (var member in node.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance))
-        {
-            if (member is FieldInfo field)
-                GD.Print(field.Name, " = ", Text(field.GetValue(node)));
-            else if (member is PropertyInfo property && property.GetIndexParameters().Length == 0)
-                GD.Print(property.Name, " = ", Text(property.GetValue(node)));
-        }
+        foreach (var field in node.GetType().GetFields())
+            GD.Print(field.Name, " = ", Text(field.GetValue(node)));
+        foreach (var property in node.GetType().GetProperties())
+            GD.Print(property.Name, " = ", Text(property.GetValue(node)));
     }
 
     static string Text(object value) => value switch

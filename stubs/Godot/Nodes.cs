@@ -1,5 +1,6 @@
-// Stands in for the Godot 4 engine's node classes (GodotSharp): the members that the three parts'
-// scripts and their starts call, with the behaviour of the engine that those scripts rely on.
+// Stands in for Godot's node classes: what the parts' scripts and starts call, as Godot does it.
+using Godot.Collections;
+
 namespace Godot;
 
 public class GodotObject
@@ -9,19 +10,14 @@ public class GodotObject
 
     public static bool IsInstanceValid(GodotObject instance) => instance != null && !instance.Freed;
 
-    public Error Connect(StringName signal, Callable callable)
-    {
-        _connections.Add((signal, callable));
-        return Error.Ok;
-    }
+    public void Connect(StringName signal, Callable callable) => _connections.Add((signal, callable));
 
     public void Disconnect(StringName signal, Callable callable) => _connections.Remove((signal, callable));
 
-    public Error EmitSignal(StringName signal, params Variant[] args)
+    public void EmitSignal(StringName signal, params Variant[] args)
     {
         foreach (var connection in _connections.Where(c => c.Signal == signal).ToList())
             connection.Callable.Call(signal, args.Select(a => a.Obj).ToArray());
-        return Error.Ok;
     }
 }
 
@@ -34,8 +30,8 @@ public class Node : GodotObject
 
     public Node() => Name = GetType().Name;
 
-    public StringName Name { get; set; }
-    public string SceneFilePath { get; set; } = "";
+    public StringName Name;
+    public string SceneFilePath = "";
 
     public virtual void _Ready() { }
     public virtual void _Process(double delta) { }
@@ -44,11 +40,11 @@ public class Node : GodotObject
     public SceneTree GetTree() => Tree ?? _parent?.GetTree();
     public Node GetParent() => _parent;
     public T GetParent<T>() where T : class => (T)(object)_parent;
-    public Godot.Collections.Array<Node> GetChildren() => new(_children);
+    public Array<Node> GetChildren() => new(_children);
     public int GetChildCount() => _children.Count;
     public NodePath GetPath() => (_parent == null ? "/" : _parent.GetPath() + "/") + Name;
     public bool IsInGroup(StringName group) => _groups.Contains(group);
-    public Godot.Collections.Array<StringName> GetGroups() => new(_groups);
+    public Array<StringName> GetGroups() => new(_groups);
     public void AddToGroup(StringName group) => _groups.Add(group);
     public void QueueFree() => GetTree()?.FreeQueue.Add(this);
 
@@ -65,18 +61,11 @@ public class Node : GodotObject
 
     public Node GetNode(NodePath path)
     {
-        var top = this;
-        while (top._parent != null)
-            top = top._parent;
-        var names = path.Path.Split('/', StringSplitOptions.RemoveEmptyEntries).AsEnumerable();
-        var node = this;
-        if (path.Path.StartsWith('/'))
-        {
-            node = names.FirstOrDefault() == top.Name ? top : null;
-            names = names.Skip(1);
-        }
-        foreach (var name in names)
-            node = name == ".." ? node?._parent : name == "." ? node : node?._children.FirstOrDefault(c => c.Name == name);
+        var absolute = path.Path.StartsWith('/');
+        var names = path.Path.Split('/', StringSplitOptions.RemoveEmptyEntries);
+        var node = !absolute ? this : names.FirstOrDefault() == "root" ? GetTree()?.Root : null;
+        foreach (var name in names.Skip(absolute ? 1 : 0))
+            node = name == ".." ? node?._parent : node?._children.FirstOrDefault(c => c.Name == name);
         if (node == null)
             GD.PrintErr($"Node not found: \"{path}\" (relative to \"{GetPath()}\").");
         return node;
@@ -100,16 +89,12 @@ public class Node : GodotObject
     }
 }
 
-public class CanvasItem : Node
-{
-    public bool Visible { get; set; } = true;
-    public Color Modulate { get; set; } = new(1, 1, 1);
-}
+public class CanvasItem : Node { public bool Visible = true; public Color Modulate = new(1, 1, 1); }
 
 public class Node2D : CanvasItem
 {
-    public Vector2 Position { get; set; }
-    public float Rotation { get; set; }
+    public Vector2 Position;
+    public float Rotation;
 
     public float RotationDegrees
     {
@@ -126,16 +111,13 @@ public class Node2D : CanvasItem
     public Transform2D Transform => new(Rotation, Position);
 }
 
-public class CanvasLayer : Node
-{
-    public bool Visible { get; set; } = true;
-}
+public class CanvasLayer : Node { public bool Visible = true; }
 
 public class Timer : Node
 {
-    public double WaitTime { get; set; } = 1;
-    public bool OneShot { get; set; }
-    public bool Autostart { get; set; }
+    public double WaitTime = 1;
+    public bool OneShot;
+    public bool Autostart;
     public double TimeLeft { get; private set; }
 
     public event Action Timeout
@@ -161,13 +143,11 @@ public class Timer : Node
 
     internal void Tick(double delta)
     {
-        if (TimeLeft <= 0)
-            return;
-        TimeLeft -= delta;
-        if (TimeLeft > 1e-9)
-            return;
-        TimeLeft = OneShot ? 0 : WaitTime;
-        EmitSignal("timeout");
+        if (TimeLeft > 0 && (TimeLeft -= delta) < 1e-9)
+        {
+            TimeLeft = OneShot ? 0 : WaitTime;
+            EmitSignal("timeout");
+        }
     }
 }
 
@@ -177,13 +157,10 @@ public class Area2D : Node2D
 
     public bool OverlapsBody(Node body) => _overlapping.Contains(body);
 
-    // What Godot's physics reports: another area or a body begins or ends to overlap this one.
+    // As Godot's physics reports an overlap that begins or ends.
     public void Overlap(Node2D other, bool entered)
     {
-        if (entered)
-            _overlapping.Add(other);
-        else
-            _overlapping.Remove(other);
+        _ = entered ? _overlapping.Add(other) : _overlapping.Remove(other);
         EmitSignal((other is Area2D ? "area_" : "body_") + (entered ? "entered" : "exited"), other);
     }
 }
@@ -195,12 +172,12 @@ public class RigidBody2D : Node2D
     Vector2 _force;
     float _torque;
 
-    public float Mass { get; set; } = 1;
-    public float Inertia { get; set; } = 1;
-    public Vector2 LinearVelocity { get; set; }
-    public float AngularVelocity { get; set; }
-    public float LinearDamp { get; set; }
-    public float AngularDamp { get; set; }
+    public float Mass = 1;
+    public float Inertia = 1;
+    public Vector2 LinearVelocity;
+    public float AngularVelocity;
+    public float LinearDamp;
+    public float AngularDamp;
 
     public void ApplyCentralForce(Vector2 force) => _force += force;
     public void ApplyForce(Vector2 force) => _force += force;
@@ -220,45 +197,28 @@ public class RigidBody2D : Node2D
     }
 }
 
-public class PinJoint2D : Node2D
-{
-    public NodePath NodeA { get; set; }
-    public NodePath NodeB { get; set; }
-    public float Softness { get; set; }
-}
+public class PinJoint2D : Node2D { public NodePath NodeA; public NodePath NodeB; public float Softness; }
 
-public abstract class Shape2D
-{
-    public abstract Rect2 GetRect();
-}
+public abstract class Shape2D { public abstract Rect2 GetRect(); }
 
 public class RectangleShape2D : Shape2D
 {
-    public Vector2 Size { get; set; }
+    public Vector2 Size;
 
-    public override Rect2 GetRect() => new(-Size / 2, Size);
+    public override Rect2 GetRect() => new(Size / -2, Size);
 }
 
-public class CollisionShape2D : Node2D
-{
-    public Shape2D Shape { get; set; }
-}
+public class CollisionShape2D : Node2D { public Shape2D Shape; }
 
 public class AudioStreamPlayer2D : Node2D
 {
-    public float VolumeDb { get; set; }
+    public float VolumeDb;
     public bool Playing { get; private set; }
 
     public void Play() => Playing = true;
     public void Stop() => Playing = false;
 }
 
-public class AudioStreamPlayer : Node
-{
-    public bool Playing { get; set; }
-}
+public class AudioStreamPlayer : Node { public bool Playing; }
 
-public class GpuParticles2D : Node2D
-{
-    public bool Emitting { get; set; }
-}
+public class GpuParticles2D : Node2D { public bool Emitting; }

@@ -1,4 +1,6 @@
 // Stands in for Godot's SceneTree: the node tree, its frames, its groups and its scene changes.
+using Godot.Collections;
+
 namespace Godot;
 
 public class SceneTree
@@ -31,7 +33,7 @@ public class SceneTree
 
     public Error ReloadCurrentScene() => ChangeSceneToFile(CurrentScene.SceneFilePath);
 
-    public Godot.Collections.Array<Node> GetNodesInGroup(StringName group) =>
+    public Array<Node> GetNodesInGroup(StringName group) =>
         new(Root.Subtree().Where(n => n.IsInGroup(group)));
 
     public Node GetFirstNodeInGroup(StringName group) => GetNodesInGroup(group).FirstOrDefault();

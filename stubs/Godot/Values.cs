@@ -1,18 +1,15 @@
-// Stands in for the Godot 4 engine's C# API (GodotSharp): the value types, attributes and static
-// helpers that the three parts' scripts and their starts call, and no more.
+// Stands in for Godot's value types, attributes and static helpers that the parts' scripts call.
 using System.Reflection;
 
 namespace Godot;
 
-[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 public class ExportAttribute : Attribute { }
 
-[AttributeUsage(AttributeTargets.Delegate)]
 public class SignalAttribute : Attribute { }
 
 public enum Error { Ok, CantOpen }
 
-public enum Key { Shift = 4194325 }
+public enum Key { Shift }
 
 public sealed record StringName(string Name)
 {
@@ -29,10 +26,8 @@ public sealed record NodePath(string Path)
     public override string ToString() => Path;
 }
 
-public readonly struct Variant
+public readonly record struct Variant(object Obj)
 {
-    public object Obj { get; }
-    Variant(object obj) => Obj = obj;
     public static implicit operator Variant(GodotObject obj) => new(obj);
 }
 
@@ -42,18 +37,17 @@ public readonly record struct Callable(GodotObject Target, StringName Method, De
 
     public Callable Unbind(int argCount) => this with { Unbinds = Unbinds + argCount };
 
-    // Calls the method with the signal's arguments, less those unbound; a count that the method
-    // does not take gets Godot's error instead.
+    // With the signal's arguments less those unbound; a count the method does not take is an error.
     internal void Call(StringName signal, object[] args)
     {
         args = args[..Math.Max(0, args.Length - Unbinds)];
         var method = Delegate?.Method ?? Target.GetType().GetMethod(Method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-        var expected = method?.GetParameters().Length;
-        if (expected == args.Length)
+        var expected = method?.GetParameters().Length ?? 0;
+        if (method != null && expected == args.Length)
             method.Invoke(Delegate?.Target ?? Target, BindingFlags.DoNotWrapExceptions, null, args, null);
         else
-            GD.PrintErr($"Error calling from signal '{signal}' to callable: '{Target?.GetType().Name}::{Method ?? method.Name}': ",
-                method == null ? "Method not found." : $"Method expected {expected} arguments, but called with {args.Length}.");
+            GD.PrintErr($"Error calling from signal '{signal}' to callable: '{Target?.GetType().Name}::{Method}': Method ",
+                method == null ? "not found." : $"expected {expected} arguments, but called with {args.Length}.");
     }
 }
 
@@ -68,11 +62,9 @@ public record struct Vector2(float X, float Y)
 
     public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.X + b.X, a.Y + b.Y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.X - b.X, a.Y - b.Y);
-    public static Vector2 operator -(Vector2 v) => new(-v.X, -v.Y);
     public static Vector2 operator *(Vector2 v, float s) => new(v.X * s, v.Y * s);
     public static Vector2 operator *(float s, Vector2 v) => v * s;
     public static Vector2 operator /(Vector2 v, float s) => new(v.X / s, v.Y / s);
-    public override string ToString() => $"({X}, {Y})";
 }
 
 public readonly record struct Rect2(Vector2 Position, Vector2 Size);
@@ -116,15 +108,13 @@ public static class Time
 // Actions are those of the part's project.godot; a change is "just" so for the one next frame.
 public static class Input
 {
-    static readonly Dictionary<string, (bool Pressed, long Frame)> Actions = new();
+    static Dictionary<string, (bool Pressed, long Frame)> Actions = new();
     static readonly HashSet<Key> Keys = new();
 
     internal static void Load(IEnumerable<string> actions)
     {
-        Actions.Clear();
+        Actions = actions.ToDictionary(a => a, _ => (false, -1L));
         Keys.Clear();
-        foreach (var action in actions)
-            Actions[action] = (false, -1);
     }
 
     static (bool Pressed, long Frame) State(StringName action)
@@ -139,20 +129,13 @@ public static class Input
     public static bool IsActionJustPressed(StringName action) => State(action) == (true, Time.Frames);
     public static bool IsActionJustReleased(StringName action) => State(action) == (false, Time.Frames);
     public static bool IsKeyPressed(Key key) => Keys.Contains(key);
-    public static void ActionPress(StringName action) => Set(action, true);
-    public static void ActionRelease(StringName action) => Set(action, false);
 
-    static void Set(StringName action, bool pressed)
+    // A key by its name, else an action.
+    internal static void Press(string name, bool pressed)
     {
-        if (State(action).Pressed != pressed && Actions.ContainsKey(action))
-            Actions[action] = (pressed, Time.Frames);
-    }
-
-    internal static void SetKey(Key key, bool pressed)
-    {
-        if (pressed)
-            Keys.Add(key);
-        else
-            Keys.Remove(key);
+        if (Enum.TryParse<Key>(name, out var key))
+            _ = pressed ? Keys.Add(key) : Keys.Remove(key);
+        else if (State(name).Pressed != pressed && Actions.ContainsKey(name))
+            Actions[name] = (pressed, Time.Frames);
     }
 }
