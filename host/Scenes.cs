@@ -5,7 +5,6 @@ using Godot;
 
 static class Scenes
 {
-    // Runs the stand-in loop on the part's project.godot, copied beside the start.
     public static Game Start(string part, Dictionary<string, Func<Node>> files) =>
         new(AppContext.BaseDirectory + part + "/project.godot", typeof(Scenes).Assembly, files);
 
@@ -22,7 +21,7 @@ static class Scenes
         source.Connect(signal, new Callable(target, method));
 
     // The signal's _entered and _exited both, to the method's.
-    static void OnOverlap(this GodotObject source, string signal, GodotObject target, string method)
+    public static void OnOverlap(this GodotObject source, string signal, GodotObject target, string method)
     {
         source.On(signal + "_entered", target, method + "_entered");
         source.On(signal + "_exited", target, method + "_exited");

@@ -6,6 +6,7 @@ using container = p001::container;
 public class Part001Tests
 {
     const string Point = "Player/Rope/RopeEnd/AttachmentPoint";
+    const string Delivery = "Destination/Area2D Container1/TopCollider";
 
     static Game Level() => Part.Start(p001::Host.Start, "scene res://levels/level_base.tscn");
 
@@ -65,19 +66,21 @@ public class Part001Tests
         var game = Level().Run("enter Destination/Area2D Container1/BottomCollider");
         var container = game.Get<container>("Container1");
         Assert.False(container.InDestination);
-        game.Run("enter Destination/Area2D Container1/TopCollider");
+        game.Run($"enter {Delivery}");
         Assert.True(container.InDestination);
-        game.Run("exit Destination/Area2D Container1/TopCollider");
+        game.Run($"exit {Delivery}");
         Assert.False(container.InDestination);
     }
 
     [Fact]
     public void LevelEndsOnceThePlayerHasLandedWithEveryContainerDelivered()
     {
-        var game = Level().Run("enter StartingArea/HeliPad Player", "enter Destination/Area2D Container1/TopCollider", "step 90");
+        var game = Level().Run("enter StartingArea/HeliPad Player", $"enter {Delivery}", "step 90");
         var level = (p001::level_base)game.Tree.CurrentScene;
         Assert.False(level.SuccessMessage.Visible);
-        game.Run("enter Destination/Area2D Container2/TopCollider", "step 59");
+        game.Run("exit StartingArea/HeliPad Player", "enter StartingArea/HeliPad Container1", "enter Destination/Area2D Container2/TopCollider", "step 90");
+        Assert.False(level.SuccessMessage.Visible);
+        game.Run("enter StartingArea/HeliPad Player", "step 59");
         Assert.True(!level.SuccessMessage.Visible && level.SuccessMessageTimer.TimeLeft > 0);
         game.Run("step");
         Assert.True(level.SuccessMessage.Visible);

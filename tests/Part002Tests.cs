@@ -6,6 +6,7 @@ using container = p002::container;
 public class Part002Tests
 {
     const string Point = "player/Rope/RopeEnd/AttachmentPoint";
+    const string Delivery = "Destination/Area2D Container1/TopCollider";
 
     // From the title to level_2, the second entry of globals.Levels.
     static Game Level() => Part.Start(p002::Host.Start).Tap("accelerate");
@@ -36,6 +37,7 @@ public class Part002Tests
         Assert.Null(rope.AttachmentJoint2.NodeB);
         game.Run($"enter {Point} Container1").Tap("accelerate");
         Assert.True(container.Attached && rope.AttachmentJoint1.NodeB == container.GetPath() && rope.AttachmentJoint2.NodeB == container.GetPath());
+        Assert.True(rope.AttachmentJoint1.NodeA == rope.RopeEnd.GetPath() && rope.AttachmentJoint2.NodeA == rope.RopeEnd.GetPath());
         game.Run($"exit {Point} Container1").Tap("accelerate");
         Assert.True(!container.Attached && rope.AttachmentJoint1.NodeB == null);
     }
@@ -53,10 +55,10 @@ public class Part002Tests
     [Fact]
     public void DeliveryMarksTheContainerAndEndsTheLevel()
     {
-        var game = Level().Run("enter Destination/Area2D Container1/TopCollider");
+        var game = Level().Run($"enter {Delivery}");
         var (level, container) = ((p002::level_base)game.Tree.CurrentScene, game.Get<container>("Container1"));
         Assert.True(container.InDestination && level.SuccessMessage.Visible);
-        game.Run("exit Destination/Area2D Container1/TopCollider", "step 60");
+        game.Run("enter Destination/Area2D Container2/TopCollider", $"exit {Delivery}", "step 60");
         Assert.False(container.InDestination || level.SuccessMessage.Visible);
         Assert.Equal("res://levels/level_3.tscn", game.Scene());
     }
@@ -74,9 +76,9 @@ public class Part002Tests
     {
         var game = Level().Run("enter Helipad player", $"enter {Point} Container1").Tap("accelerate");
         var level = game.Tree.CurrentScene;
-        game.Run("enter Destination/Area2D Container1/TopCollider").Tap("accelerate");
+        game.Run($"enter {Delivery}").Tap("accelerate");
         Assert.DoesNotContain("you lost!", Part.Output.ToString());
-        game.Run("exit Destination/Area2D Container1/TopCollider", "press accelerate", "step");
+        game.Run($"exit {Delivery}", "press accelerate", "step");
         Assert.Contains("you lost!", Part.Output.ToString());
         Assert.True(level != game.Tree.CurrentScene && game.Scene() == "res://levels/level_2.tscn");
     }

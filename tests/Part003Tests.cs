@@ -68,7 +68,7 @@ public class Part003Tests
         var game = Level3($"enter {Delivery}");
         var container = game.Get<container>("Containers/Container1");
         Assert.True(container.InDestination && container.Modulate == Green);
-        game.Run($"exit {Delivery}");
+        game.Run("enter Destination/Area2D Containers/Container2/TopCollider", $"exit {Delivery}");
         Assert.True(!container.InDestination && container.Modulate == White);
     }
 

@@ -29,7 +29,8 @@ public static class Host
             container.TopCollider().Add(shape, "CollisionShape2D");
             container.Add(new Area2D(), "BottomCollider");
         }
-        level.Add(new Node2D(), "StartingArea").Helipad(new helipad(), "HeliPad");
+        var helipad = level.Add(new Node2D(), "StartingArea").Add(new helipad(), "HeliPad");
+        helipad.OnOverlap("body", helipad, "_on_body");
         return level;
     }
 }

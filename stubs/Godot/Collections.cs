@@ -3,6 +3,5 @@ namespace Godot.Collections;
 
 public class Array<T> : List<T>
 {
-    public Array() { }
     public Array(IEnumerable<T> items) : base(items) { }
 }

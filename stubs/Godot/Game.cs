@@ -22,9 +22,7 @@ public class Game
         Tree = new SceneTree(scenes);
         foreach (var (name, path) in settings["autoload"])
         {
-            var node = path.EndsWith(".cs")
-                ? (Node)Activator.CreateInstance(scripts.GetType(Path.GetFileNameWithoutExtension(path)))
-                : scenes[path]();
+            var node = (Node)Activator.CreateInstance(scripts.GetType(Path.GetFileNameWithoutExtension(path)));
             node.Name = name;
             Tree.Root.AddChild(node);
         }

@@ -65,7 +65,7 @@ public class Node : GodotObject
         var names = path.Path.Split('/', StringSplitOptions.RemoveEmptyEntries);
         var node = !absolute ? this : names.FirstOrDefault() == "root" ? GetTree()?.Root : null;
         foreach (var name in names.Skip(absolute ? 1 : 0))
-            node = name == ".." ? node?._parent : node?._children.FirstOrDefault(c => c.Name == name);
+            node = node?._children.FirstOrDefault(c => c.Name == name);
         if (node == null)
             GD.PrintErr($"Node not found: \"{path}\" (relative to \"{GetPath()}\").");
         return node;
@@ -108,7 +108,7 @@ public class Node2D : CanvasItem
         set => Position = GetParent() is Node2D parent ? value - parent.GlobalPosition : value;
     }
 
-    public Transform2D Transform => new(Rotation, Position);
+    public Transform2D Transform => new(Rotation);
 }
 
 public class CanvasLayer : Node { public bool Visible = true; }
@@ -172,7 +172,6 @@ public class RigidBody2D : Node2D
     Vector2 _force;
     float _torque;
 
-    public float Mass = 1;
     public float Inertia = 1;
     public Vector2 LinearVelocity;
     public float AngularVelocity;
@@ -181,14 +180,14 @@ public class RigidBody2D : Node2D
 
     public void ApplyCentralForce(Vector2 force) => _force += force;
     public void ApplyForce(Vector2 force) => _force += force;
-    public void ApplyCentralImpulse(Vector2 impulse) => LinearVelocity += impulse / Mass;
+    public void ApplyCentralImpulse(Vector2 impulse) => LinearVelocity += impulse;
     public void ApplyTorque(float torque) => _torque += torque;
     public void ApplyTorqueImpulse(float torque) => AngularVelocity += torque / Inertia;
 
     // One step of a plain integrator: no gravity, no collisions; forces last one step.
     internal void Integrate(float delta)
     {
-        LinearVelocity = (LinearVelocity + _force / Mass * delta) * Math.Max(0, 1 - LinearDamp * delta);
+        LinearVelocity = (LinearVelocity + _force * delta) * Math.Max(0, 1 - LinearDamp * delta);
         AngularVelocity = (AngularVelocity + _torque / Inertia * delta) * Math.Max(0, 1 - AngularDamp * delta);
         Position += LinearVelocity * delta;
         Rotation += AngularVelocity * delta;
@@ -205,7 +204,7 @@ public class RectangleShape2D : Shape2D
 {
     public Vector2 Size;
 
-    public override Rect2 GetRect() => new(Size / -2, Size);
+    public override Rect2 GetRect() => new(Size);
 }
 
 public class CollisionShape2D : Node2D { public Shape2D Shape; }

@@ -64,23 +64,21 @@ public record struct Vector2(float X, float Y)
     public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.X - b.X, a.Y - b.Y);
     public static Vector2 operator *(Vector2 v, float s) => new(v.X * s, v.Y * s);
     public static Vector2 operator *(float s, Vector2 v) => v * s;
-    public static Vector2 operator /(Vector2 v, float s) => new(v.X / s, v.Y / s);
 }
 
-public readonly record struct Rect2(Vector2 Position, Vector2 Size);
+public readonly record struct Rect2(Vector2 Size);
 
-public readonly record struct Transform2D(float Rotation, Vector2 Origin)
+public readonly record struct Transform2D(float Rotation)
 {
     public Vector2 BasisXform(Vector2 v) => v.Rotated(Rotation);
 }
 
-public readonly record struct Color(float R, float G, float B, float A = 1)
+public readonly record struct Color(float R, float G, float B)
 {
-    public static Color FromHtml(string rgba)
+    public static Color FromHtml(string rgb)
     {
-        var hex = rgba.TrimStart('#');
-        float Channel(int i) => i * 2 < hex.Length ? Convert.ToInt32(hex.Substring(i * 2, 2), 16) / 255f : 1;
-        return new(Channel(0), Channel(1), Channel(2), Channel(3));
+        float Channel(int i) => Convert.ToInt32(rgb.Substring(i * 2, 2), 16) / 255f;
+        return new(Channel(0), Channel(1), Channel(2));
     }
 }
 

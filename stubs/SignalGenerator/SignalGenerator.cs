@@ -17,8 +17,7 @@ public class SignalGenerator : IIncrementalGenerator
         {
             foreach (var owner in signals.GroupBy(d => d.ContainingType, SymbolEqualityComparer.Default))
             {
-                var names = owner.Select(d => d.Name).Where(n => n.EndsWith("EventHandler"))
-                    .Select(n => n.Substring(0, n.Length - "EventHandler".Length)).ToList();
+                var names = owner.Select(d => d.Name.Substring(0, d.Name.Length - "EventHandler".Length)).ToList();
                 var source = new StringBuilder($"partial class {owner.Key.Name}\n{{\n    public class SignalName\n    {{\n");
                 foreach (var name in names)
                     source.Append($"        public static readonly Godot.StringName {name} = \"{name}\";\n");

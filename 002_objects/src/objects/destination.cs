@@ -30,6 +30,7 @@ public partial class destination : StaticBody2D
             {
                 Node colliderGroup = body.GetParent();
                 Node2D conainerNode = (Node2D)colliderGroup;
+                ((container)conainerNode).InDestination = false;
 
                 if (conainerNode == Container)
                 {

@@ -22,6 +22,7 @@ public partial class destination : StaticBody2D
 	public void _on_area_2d_area_exited(Area2D body)
 	{
 		GD.Print("Container left");
+		Container = body.GetParent() as container;
 		if(Container!=null)
 		{
 			Container.InDestination = false;

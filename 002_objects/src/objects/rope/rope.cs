@@ -22,9 +22,9 @@ public partial class rope : Node2D
 
     public void AttachContainer(RigidBody2D container)
     {
-        AttachmentJoint1.NodeA = this.GetPath();
+        AttachmentJoint1.NodeA = RopeEnd.GetPath();
         AttachmentJoint1.NodeB = container.GetPath();
-        AttachmentJoint2.NodeA = this.GetPath();
+        AttachmentJoint2.NodeA = RopeEnd.GetPath();
         AttachmentJoint2.NodeB = container.GetPath();
     }
 
