@@ -7,18 +7,18 @@ public partial class destination : StaticBody2D
 
   public container Container;
 
-  public void _on_area_2d_area_entered(Area2D body) {
-    if (body.Name == "TopCollider") {
-      Container = body.GetParent<container>();
+  public void _on_area_2d_area_entered(Area2D area) {
+    if (area.Name == "TopCollider") {
+      Container = area.GetParent<container>();
       Container.InDestination = true;
       EmitSignal(SignalName.ContainerEntered, this);
     }
   }
 
-  public void _on_area_2d_area_exited(Area2D body) {
-    if (body.Name == "TopCollider") {
+  public void _on_area_2d_area_exited(Area2D area) {
+    if (area.Name == "TopCollider") {
 	EmitSignal(SignalName.ContainerExited, this);
-      body.GetParent<container>().InDestination = false;
+      area.GetParent<container>().InDestination = false;
         Container = null;
     }
   }

@@ -10,25 +10,25 @@ public partial class destination : StaticBody2D
 
     public container Container = null;
 
-    public void _on_area_2d_area_entered(Area2D body)
+    public void _on_area_2d_area_entered(Area2D area)
     {
-        if (body.IsInGroup("ContainerCollider"))
+        if (area.IsInGroup("ContainerCollider"))
         {
 
-            Container = (container)body.GetParent();
+            Container = (container)area.GetParent();
             Container.InDestination = true;
             EmitSignal(nameof(ContainerEntered), new Area2D());
         }
     }
 
-    public void _on_area_2d_area_exited(Area2D body)
+    public void _on_area_2d_area_exited(Area2D area)
     {
 
-        if (body.IsInGroup("ContainerCollider"))
+        if (area.IsInGroup("ContainerCollider"))
         {
             if (IsInstanceValid(Container))
             {
-                Node colliderGroup = body.GetParent();
+                Node colliderGroup = area.GetParent();
                 Node2D conainerNode = (Node2D)colliderGroup;
                 ((container)conainerNode).InDestination = false;
 

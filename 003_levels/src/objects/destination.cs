@@ -6,11 +6,11 @@ public partial class destination : StaticBody2D
     [Signal] public delegate void ContainerEnteredEventHandler(Area2D node);
     [Signal] public delegate void ContainerExitedEventHandler(Area2D node);
 
-    public void _on_area_2d_area_entered(Area2D body)
+    public void _on_area_2d_area_entered(Area2D area)
 	{
 		GD.Print("Container detected");
-        Container = body.GetParent() as container;
-        EmitSignal(SignalName.ContainerEntered, body);
+        Container = area.GetParent() as container;
+        EmitSignal(SignalName.ContainerEntered, area);
 
 		if(Container!=null)
 		{
@@ -19,16 +19,16 @@ public partial class destination : StaticBody2D
 		}
 	}
 	
-	public void _on_area_2d_area_exited(Area2D body)
+	public void _on_area_2d_area_exited(Area2D area)
 	{
 		GD.Print("Container left");
-		Container = body.GetParent() as container;
+		Container = area.GetParent() as container;
 		if(Container!=null)
 		{
 			Container.InDestination = false;
 			Container.Modulate = Color.FromHtml("ffffff");
 		}
         Container=null;
-        EmitSignal(SignalName.ContainerExited, body);
+        EmitSignal(SignalName.ContainerExited, area);
     }
 }
