@@ -28,11 +28,10 @@ public partial class destination : StaticBody2D
         {
             if (IsInstanceValid(Container))
             {
-                Node colliderGroup = area.GetParent();
-                Node2D conainerNode = (Node2D)colliderGroup;
-                ((container)conainerNode).InDestination = false;
+                container containerNode = (container)area.GetParent();
+                containerNode.InDestination = false;
 
-                if (conainerNode == Container)
+                if (containerNode == Container)
                 {
                     Container.InDestination = false;
                     EmitSignal(nameof(ContainerExited));

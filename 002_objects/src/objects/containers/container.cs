@@ -24,12 +24,11 @@ public partial class container : RigidBody2D
         {
             if (StackedContainer.GetChildCount() >= 2)
             {
-                Node colliderGroup = area.GetParent();
-                Node2D conainerNode = (Node2D)colliderGroup;
+                Node containerNode = area.GetParent();
 
                 if (IsInstanceValid(StackedContainer))
                 {
-                    if (conainerNode == StackedContainer)
+                    if (containerNode == StackedContainer)
                     {
                         StackedContainer = null;
                     }

@@ -101,7 +101,7 @@ public partial class player : RigidBody2D
     }
     public void _on_rope_attachment_exited(Node2D node)
     {
-        if (_container == (container)node)
+        if (_container == node)
         {
             _container = null;
         }
